@@ -1,7 +1,6 @@
 using EvbeBex.Modelos;
 using EvbeBex.Utilidades;
 using System.Net.Http;
-using EvbeBex.Paginas;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using System.IO.Compression;
@@ -32,7 +31,7 @@ namespace EvbeBex.Servicios
                     IniciarCliente();
                     string parm = IdEmp.ToString() + ";" + IdTienda.ToString() + ";" + IdEquipo.ToString();
 
-                    IEnumerable<Parametro> Parametros = JsonConvert.DeserializeObject<IEnumerable<Parametro>>(await cliente.GetStringAsync("Api/Parametro/ConsParametros"));
+                    IEnumerable<Parametro> Parametros = JsonConvert.DeserializeObject<IEnumerable<Parametro>>(await cliente.GetStringAsync("Api/Parametro/ConsParametros?Params=" + CambiarString(parm)));
                     if (Parametros != null && Parametros.Any() && Parametros.FirstOrDefault().IdParametro == -1)
                     {
                         await Pta.MensajeAsync(Parametros.FirstOrDefault().Descripcion);
