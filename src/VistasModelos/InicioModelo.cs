@@ -113,7 +113,7 @@ namespace EvbeBex.VistasModelos
             }
         }
 
-        // Color elegido y sus tallas con existencia.
+        // Color elegido y sus tallas con existencia; << y >> se detienen en los extremos.
         void MostrarColor(int ind)
         {
             if (ind < 0 || (ind >= colores.Count && ind > 0))

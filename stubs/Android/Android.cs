@@ -31,10 +31,8 @@ namespace Android.Content
 
     public class Intent
     {
-        public string Action { get; private set; }
-        public Android.Net.Uri Data { get; private set; }
-        public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
+        public Intent SetAction(string action) => this;
+        public Intent SetData(Android.Net.Uri data) => this;
     }
 }
 
@@ -48,8 +46,7 @@ namespace Android.Net
 {
     public class Uri
     {
-        public string Texto { get; private init; }
-        public static Uri FromParts(string scheme, string ssp, string fragment) => new() { Texto = scheme + ":" + ssp + (fragment == null ? "" : "#" + fragment) };
+        public static Uri FromParts(string scheme, string ssp, string fragment) => new();
     }
 }
 

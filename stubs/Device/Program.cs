@@ -84,9 +84,12 @@ IEnumerable<Element> Recorrer(Element e)
             yield return n;
 }
 
+// Shows the page once its work is done: no activity indicator running.
 void Mostrar(int espera)
 {
     Thread.Sleep(espera);
+    for (int i = 0; i < 300 && Visibles().OfType<ActivityIndicator>().Any(a => a.IsRunning); i++)
+        Thread.Sleep(100);
     Console.WriteLine("==== " + Actual().GetType().Name + " ====");
     foreach (var e in Visibles())
     {
