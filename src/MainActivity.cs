@@ -23,21 +23,18 @@ public class MainActivity : MauiAppCompatActivity
 {
     protected override void OnCreate(Bundle? savedInstanceState)
     {
-        // Full file access is only requested when the config file already exists at this fixed
-        // path.
-        if (File.Exists("/storage/emulated/0/documents/VsConfig.txt"))
+        // Full file access is requested until it is granted: without it the config file at
+        // /storage/emulated/0/documents/VsConfig.txt can't be seen.
+        if (!Environment.IsExternalStorageManager)
         {
-            if (!Environment.IsExternalStorageManager)
-            {
 
-                Intent intent = new Intent();
-                intent.SetAction(Android.Provider.Settings.ActionManageAppAllFilesAccessPermission);
-                var areas = Android.Net.Uri.FromParts("package", this.PackageName, null);
-                intent.SetData(areas);
-                // Opens the system settings screen for this package; startup goes on without
-                // waiting for the user's answer.
-                this.StartActivity(intent);
-            }
+            Intent intent = new Intent();
+            intent.SetAction(Android.Provider.Settings.ActionManageAppAllFilesAccessPermission);
+            var areas = Android.Net.Uri.FromParts("package", this.PackageName, null);
+            intent.SetData(areas);
+            // Opens the system settings screen for this package; startup goes on without
+            // waiting for the user's answer.
+            this.StartActivity(intent);
         }
         
         
@@ -121,10 +118,9 @@ public class MainActivity : MauiAppCompatActivity
                         // buffer.
                         return true;
                     }
-                    else
+                    else if (e.UnicodeChar != 0)
                     {
-                        // A key with no Unicode value gives character zero, which still goes into
-                        // the buffer.
+                        // A key with no Unicode value, such as Shift, adds nothing.
                         char c = (char)e.UnicodeChar;
                         inicioPage.AgregarTexto(c.ToString());
                         this.tecla = this.tecla + c;

@@ -64,19 +64,20 @@ static class Kiosco
         config.DepositoSel = config.Depositos[0];
         config.EquipoSel = config.Equipos[0];
         await config.GuardarCommand.ExecuteAsync(null);
+        await Cargado();
     }
 
     // Inicio's first load; the start that precedes it runs in the test itself, so that the
     // culture MainActivity sets flows on as it does from Android's UI thread.
     public static Task Cargado() => ((InicioModelo)Assert.IsType<Inicio>(Pagina).BindingContext).CargarAlInicioModelo.ExecutionTask!;
 
-    // Keys as the scanner sends them; '<' is backspace, '*' is F1.
+    // Keys as the scanner sends them; '<' is backspace, '*' is F1, '^' is Shift.
     public static void Teclear(MainActivity actividad, string teclas)
     {
         foreach (char c in teclas + "\n")
             actividad.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, c switch
             {
-                '\n' => Keycode.Enter, ' ' => Keycode.Space, '<' => Keycode.Del, '*' => Keycode.F1, _ => Keycode.Num0 + (c - '0')
+                '\n' => Keycode.Enter, ' ' => Keycode.Space, '<' => Keycode.Del, '*' => Keycode.F1, '^' => Keycode.ShiftLeft, _ => Keycode.Num0 + (c - '0')
             }));
     }
 

@@ -14,9 +14,10 @@ public class PruebasKiosco
     public async Task LaConfiguracionGuardaLosAjustesYLasTablasYAbreInicio()
     {
         await Configurar();
-        Iniciar();
+        var actividad = Iniciar();
         await Cargado();
 
+        Assert.Equal(Android.Provider.Settings.ActionManageAppAllFilesAccessPermission, Assert.Single(actividad.Iniciadas).Action);
         Assert.Equal(Url, Preferences.Get("UrlApiRest", ""));
         Assert.True(Preferences.Get("BaseDatosCreada", false));
         Assert.Equal([1, 1, 10, 5], new[] { "IdEmpresa", "IdTienda", "IdDeposito", "IdEquipo" }.Select(k => Preferences.Get(k, 0)));
@@ -27,6 +28,9 @@ public class PruebasKiosco
         Assert.Equal("USD,VES", Preferences.Get("MonedasPrecios", ""));
         Assert.NotNull(inicio.LogoImagen1);
         Assert.True(inicio.VerPrimario);
+
+        Assert.False(await Sistema.CargarParametros(Url, 3, 1, 5));
+        Assert.Equal(["Empresa sin parámetros"], Avisos());
     }
 
     [Fact]
@@ -56,8 +60,8 @@ public class PruebasKiosco
         var inicio = (Inicio)Pagina;
         var modelo = (InicioModelo)inicio.BindingContext;
 
-        // Space and F1 never reach the code read; backspace drops the last key.
-        Teclear(actividad, "770123 45678*99<0");
+        // Shift, space and F1 never reach the code read; backspace drops the last key.
+        Teclear(actividad, "^770123 45678*99<0");
 
         Assert.Equal("7701234567890", modelo.ArtOriginal);
         Assert.Equal("CAMISA OXFORD", modelo.ArtDesc);
@@ -136,11 +140,12 @@ public class PruebasKiosco
     [Fact]
     public async Task ValidarFechaAceptaDiaMesAnioYRechazaCadaRango()
     {
+        File.Delete(Preferencias); // on setup, so no Inicio load runs on into the next test
         Iniciar();
         Assert.True(await Sistema.ValidarFecha("15-08-26"));
         Assert.True(await Sistema.ValidarFecha("15-08-2026"));
         Assert.Empty(Avisos());
-        foreach (var (fecha, mensaje) in new[] { ("32-08-26", "Dia Invalido"), ("15-13-26", "Mes Invalido"), ("15-08-2101", "Año Invalido"), ("15/08/26", "Fecha Invalida"), ("31-02-26", "Fecha Invalida ") })
+        foreach (var (fecha, mensaje) in new[] { ("32-08-26", "Dia Invalido"), ("1A-08-26", "Dia Invalido"), ("15-13-26", "Mes Invalido"), ("15-08-2101", "Año Invalido"), ("15/08/26", "Fecha Invalida"), ("31-02-26", "Fecha Invalida ") })
         {
             Assert.False(await Sistema.ValidarFecha(fecha));
             Assert.StartsWith(mensaje, Assert.Single(Avisos()));

@@ -205,7 +205,7 @@ namespace EvbeBex.Servicios
                 {
                     IniciarCliente();
 
-                    IEnumerable<Imagen> ArtImagen = JsonConvert.DeserializeObject<IEnumerable<Imagen>>(await cliente.GetStringAsync($"Api/Articulo/ConsArtImagen?IdEmp={IdEmp}&IdTie={IdTienda}&IdArt={IdArt}"));
+                    IEnumerable<Imagen> ArtImagen = JsonConvert.DeserializeObject<IEnumerable<Imagen>>(await cliente.GetStringAsync($"Api/Articulo/ConsArtImagen?IdEmp={IdEmp}&IdTie={IdTienda}&IdArt={CambiarString(IdArt)}"));
                     if ((ArtImagen != null) && (ArtImagen.Any()) && (ArtImagen.FirstOrDefault().Ima == "-1"))
                     {
                         await Pta.MensajeAsync(ArtImagen.FirstOrDefault().Des);
@@ -283,7 +283,7 @@ namespace EvbeBex.Servicios
             cadena = cadena.Replace("%", "%25");
             cadena = cadena.Replace("<", "%3C").Replace(">", "%3E").Replace("#", "%23");
             cadena = cadena.Replace("+", "%2B").Replace("{", "%7B").Replace("}", "%7D");
-            cadena = cadena.Replace("|", "%7C").Replace("''", "%5C").Replace("^", "%5E");
+            cadena = cadena.Replace("|", "%7C").Replace("\\", "%5C").Replace("^", "%5E");
             cadena = cadena.Replace("~", "%7E").Replace("[", "%5B").Replace("]", "%5D");
             cadena = cadena.Replace("‘", "%60").Replace("/", "%2F");
             cadena = cadena.Replace("?", "%3F").Replace(":", "%3A").Replace("@", "%40");

@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Views;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
@@ -175,6 +176,7 @@ namespace EvbeBex.Utilidades
                     IEnumerable<Parametro> Parametros = await ApiRest.RecibirParametro(IdEmp, IdTienda, IdEquipo);
                     if (Parametros != null)
                         res = await BaseDato.AgregarReg<Parametro>(Parametros.ToList());
+                    else res = false;
                 }
             }
             return res;
@@ -189,22 +191,22 @@ namespace EvbeBex.Utilidades
                 string[] arrFecha = sFecha.Split("-");
                 if (arrFecha.Length == 3)
                 {
-                    if ((string.IsNullOrEmpty(arrFecha[0])) || (!string.IsNullOrEmpty(arrFecha[0]) && short.Parse(arrFecha[0]) < 0)
-                      || (!string.IsNullOrEmpty(arrFecha[0]) && short.Parse(arrFecha[0]) > 31))
+                    if ((string.IsNullOrEmpty(arrFecha[0])) || !short.TryParse(arrFecha[0], out short dia) || (dia < 0)
+                      || (dia > 31))
                     {
                         await Pta.MensajeAsync("Dia Invalido");
                         return false; // Dia Invalido
                     }
-                    if ((string.IsNullOrEmpty(arrFecha[1])) || (!string.IsNullOrEmpty(arrFecha[1]) && short.Parse(arrFecha[1]) < 0)
-                        || (!string.IsNullOrEmpty(arrFecha[1]) && short.Parse(arrFecha[1]) > 12))
+                    if ((string.IsNullOrEmpty(arrFecha[1])) || !short.TryParse(arrFecha[1], out short mes) || (mes < 0)
+                        || (mes > 12))
                     {
                         await Pta.MensajeAsync("Mes Invalido");
                         return false; // Mes Invalido
                     }
-                    if (!string.IsNullOrEmpty(arrFecha[2]) && short.Parse(arrFecha[2]) < 90)
-                        arrFecha[2] = (short.Parse(arrFecha[2]) + 2000).ToString();
-                    if ((string.IsNullOrEmpty(arrFecha[2])) || (!string.IsNullOrEmpty(arrFecha[2]) && short.Parse(arrFecha[2]) < 1950)
-                        || (!string.IsNullOrEmpty(arrFecha[2]) && short.Parse(arrFecha[2]) > 2100))
+                    if (short.TryParse(arrFecha[2], out short anio) && anio < 90)
+                        arrFecha[2] = (anio + 2000).ToString();
+                    if ((string.IsNullOrEmpty(arrFecha[2])) || !short.TryParse(arrFecha[2], out anio) || (anio < 1950)
+                        || (anio > 2100))
                     {
                         await Pta.MensajeAsync("Año Invalido");
                         return false; // Año Invalido
@@ -212,7 +214,7 @@ namespace EvbeBex.Utilidades
                     // Convierte fecha para que la libreria de c# verifique si fecha es correcta
                     try
                     {
-                        DateTime f = DateTime.Parse(sFecha.Replace("-", "/"));
+                        DateTime f = DateTime.Parse(string.Join("/", arrFecha), new CultureInfo("es-ES"));
                         return true;
                     }
                     catch (Exception ex)

@@ -119,8 +119,8 @@ public partial class Inicio : ContentPage
                 TimerPantalla.Elapsed += async (sender, args) =>
                 {
                     // Parar el temporizador al cumplirse el minuto
-                    TimerPantalla.Stop();
-                    TimerPantalla.Dispose();
+                    ((System.Timers.Timer)sender).Stop();
+                    ((System.Timers.Timer)sender).Dispose();
 
 
                     await LimpiarTexto();

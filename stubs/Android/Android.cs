@@ -24,14 +24,16 @@ namespace Android.Content
     {
         public string PackageName => "com.evbebex.verificador";
         public ContentResolver ContentResolver { get; } = new();
-        public virtual void StartActivity(Intent intent) { }
+        public List<Intent> Iniciadas { get; } = new();
+        public virtual void StartActivity(Intent intent) => Iniciadas.Add(intent);
     }
 
     public class ContentResolver { }
 
     public class Intent
     {
-        public Intent SetAction(string action) => this;
+        public string Action { get; private set; }
+        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) => this;
     }
 }
@@ -87,7 +89,7 @@ namespace Android.Views
 
     public enum Keycode
     {
-        Unknown = 0, Num0 = 7, Num9 = 16, A = 29, Z = 54, Space = 62, Enter = 66, Del = 67,
+        Unknown = 0, Num0 = 7, Num9 = 16, A = 29, Z = 54, ShiftLeft = 59, Space = 62, Enter = 66, Del = 67,
         F1 = 131, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
     }
 

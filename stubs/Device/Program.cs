@@ -14,6 +14,8 @@ actividad.Finished += () =>
     Environment.Exit(0);
 };
 actividad.PerformCreate(null);
+foreach (var i in actividad.Iniciadas)
+    Console.WriteLine("(abre " + i.Action + ")");
 Mostrar(1000);
 
 while (Console.ReadLine() is string linea)
