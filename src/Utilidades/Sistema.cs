@@ -191,22 +191,19 @@ namespace EvbeBex.Utilidades
                 string[] arrFecha = sFecha.Split("-");
                 if (arrFecha.Length == 3)
                 {
-                    if ((string.IsNullOrEmpty(arrFecha[0])) || !short.TryParse(arrFecha[0], out short dia) || (dia < 0)
-                      || (dia > 31))
+                    if (!short.TryParse(arrFecha[0], out short dia) || (dia < 0) || (dia > 31))
                     {
                         await Pta.MensajeAsync("Dia Invalido");
                         return false; // Dia Invalido
                     }
-                    if ((string.IsNullOrEmpty(arrFecha[1])) || !short.TryParse(arrFecha[1], out short mes) || (mes < 0)
-                        || (mes > 12))
+                    if (!short.TryParse(arrFecha[1], out short mes) || (mes < 0) || (mes > 12))
                     {
                         await Pta.MensajeAsync("Mes Invalido");
                         return false; // Mes Invalido
                     }
                     if (short.TryParse(arrFecha[2], out short anio) && anio < 90)
                         arrFecha[2] = (anio + 2000).ToString();
-                    if ((string.IsNullOrEmpty(arrFecha[2])) || !short.TryParse(arrFecha[2], out anio) || (anio < 1950)
-                        || (anio > 2100))
+                    if (!short.TryParse(arrFecha[2], out anio) || (anio < 1950) || (anio > 2100))
                     {
                         await Pta.MensajeAsync("Año Invalido");
                         return false; // Año Invalido
