@@ -30,8 +30,8 @@ public class MainActivity : MauiAppCompatActivity
 
             Intent intent = new Intent();
             intent.SetAction(Android.Provider.Settings.ActionManageAppAllFilesAccessPermission);
-            var areas = Android.Net.Uri.FromParts("package", this.PackageName, null);
-            intent.SetData(areas);
+            var uri = Android.Net.Uri.FromParts("package", this.PackageName, null);
+            intent.SetData(uri);
             // Opens the system settings screen for this package; startup goes on without
             // waiting for the user's answer.
             this.StartActivity(intent);
