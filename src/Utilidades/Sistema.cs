@@ -211,7 +211,7 @@ namespace EvbeBex.Utilidades
                     // Convierte fecha para que la libreria de c# verifique si fecha es correcta
                     try
                     {
-                        DateTime f = DateTime.Parse(string.Join("/", arrFecha), new CultureInfo("es-ES"));
+                        DateTime.Parse(string.Join("/", arrFecha), new CultureInfo("es-ES"));
                         return true;
                     }
                     catch (Exception ex)
