@@ -18,8 +18,8 @@ public partial class Inicio : ContentPage
         InitializeComponent();
 
         // Asigna el ViewModel a la vista
-        BindingContext = new InicioModelo();
-        viewModel = BindingContext as InicioModelo;
+        viewModel = new InicioModelo();
+        BindingContext = viewModel;
         PageService.Instance.PaginaActual = this;
 
         
